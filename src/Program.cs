@@ -24,6 +24,64 @@ namespace TorvaTra.DesignPrinter
         #region Private Static Methods
 
         /// <summary>
+        /// Export the design, filled with its data, as the arguments say.
+        /// </summary>
+        /// <param name="args">The array of arguments.</param>
+        /// <returns>The exit code.</returns>
+        private static int Main(string[] args)
+        {
+            try
+            {
+                var parameters = new Parameters(args);
+                if (parameters.Help)
+                {
+                    WriteHelp(parameters);
+                    return ExitCodeSuccess;
+                }
+
+                using (var report = new FastReport.Report())
+                {
+                    try
+                    {
+                        report.Load(parameters.Frx);
+                    }
+                    catch (Exception ex)
+                    {
+                        throw new LoadDesignException(parameters.Frx, ex);
+                    }
+
+                    // Each connection given replaces the connection string of the design's data
+                    // connection with the same name.
+                    foreach (var connection in parameters.XmlConnections)
+                    {
+                        var dataConnection = report.Dictionary.Connections.FindByName(connection.ConnectionName);
+                        if (dataConnection == null)
+                        {
+                            throw new ArgumentException(Properties.Resources.MsgErrDataConnectionNotFound + " (" + connection.ConnectionName + ")");
+                        }
+
+                        dataConnection.ConnectionString = connection.ConnectionString;
+                    }
+
+                    report.Prepare();
+                    report.Export(CreateExport(parameters), parameters.Output);
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+                if (ex.InnerException != null)
+                {
+                    Console.WriteLine(ex.InnerException.Message);
+                }
+
+                return ExitCodeFailure;
+            }
+
+            return ExitCodeSuccess;
+        }
+
+        /// <summary>
         /// Create the ExportBase according to the parameters.
         /// </summary>
         /// <param name="parameters">The DesignPrinter parameters.</param>
